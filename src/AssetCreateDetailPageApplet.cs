@@ -9,7 +9,6 @@ using System.Web.UI.WebControls.WebParts;
 
 using Welririx.Core;
 using Welririx.Core.Data;
-using Welririx.Core.UnitsOfMeasure;
 using Welririx.Core.Business;
 using Welririx.UI.Web;
 using Welririx.UI.Web.Controls;
@@ -270,6 +269,7 @@ namespace Welririx.AssetManagement
             {
                  IAssetType assetType = ServerApplication.NewComponent<IAssetType>();
                  assetType.AssetType=iAssetType;
+                 assetType.LoadByKey();
                  sRetVal = assetType.DetailPageEventName ?? string.Empty;
             }
             

@@ -147,9 +147,8 @@ namespace Welririx.AssetManagement
                     if (clName.Length > 0)
                     {
                         // The class name is split at its last dot. For example "A.B.Page" gives
-                        // "A.B" and "Page". A non-empty name with no dot makes LastIndexOf return
-                        // -1, and Substring(0, -1) throws.
-                        returnValue[0] = clName.Substring(0, clName.LastIndexOf("."));
+                        // "A.B" and "Page"; a name with no dot gives an empty namespace.
+                        returnValue[0] = clName.Substring(0, Math.Max(0, clName.LastIndexOf(".")));
                         returnValue[1] = clName.Substring(clName.LastIndexOf(".") + 1);
                     }
                     returnValue[2] = gs.SelectedKey;
