@@ -31,7 +31,7 @@ namespace Welririx.AssetManagement
     public class AssetDetailPageCollection : BusinessCollection, IAssetDetailPageCollection
     {
         public AssetDetailPageCollection()
-            : base(() => new AssetDetailPage(), "DisplayOrder")
+            : base("AssetDetailPage", () => new AssetDetailPage(), "DisplayOrder")
         {
         }
 

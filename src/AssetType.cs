@@ -95,7 +95,7 @@ namespace Welririx.AssetManagement
     public class AssetTypeCollection : BusinessCollection, IAssetTypeCollection
     {
         public AssetTypeCollection()
-            : base(() => new AssetType(), "AssetTypeKey")
+            : base("AssetType", () => new AssetType(), "AssetTypeKey")
         {
         }
 

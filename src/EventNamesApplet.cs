@@ -60,7 +60,7 @@ namespace Welririx.AssetManagement
     public class EventHandlerCollection : BusinessCollection
     {
         public EventHandlerCollection()
-            : base(() => new DetailPageEventHandler(), "DisplayName")
+            : base("EventHandler", () => new DetailPageEventHandler(), "DisplayName")
         {
         }
     }

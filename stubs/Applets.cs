@@ -210,7 +210,7 @@ namespace Welririx.UI.Web
 
         public override string ToString()
         {
-            return GetType().Name.Substring(3) + " " + Tree + ": " + (NodeId != null ? NodeId + " " : "") + Node;
+            return GetType().Name.Substring(3) + " " + Tree + ": " + (NodeId + " " + Node).Trim();
         }
     }
 

@@ -227,13 +227,8 @@ namespace Welririx.Core.Business
         private readonly Func<BusinessComponent> m_NewItem;
         private readonly string m_Sort;
 
-        protected BusinessCollection(Func<BusinessComponent> newItem, string sort)
-            : this(newItem(), newItem, sort)
-        {
-        }
-
-        private BusinessCollection(BusinessComponent sample, Func<BusinessComponent> newItem, string sort)
-            : base(sample.Table.TableName, sample.Table.Columns[0].ColumnName)
+        protected BusinessCollection(string tableName, Func<BusinessComponent> newItem, string sort)
+            : base(tableName, null)
         {
             m_NewItem = newItem;
             m_Sort = sort;
