@@ -1,6 +1,5 @@
 using System;
 using System.Collections;
-using System.Globalization;
 using System.IO;
 using System.Linq;
 using Welririx.Core;
@@ -85,9 +84,7 @@ namespace Welririx.AssetManagement.Example
                 return string.Concat(grid.Rows.Select(row => "\n    " + (grid.SelectedRows.Contains(row) ? "* " : "  ")
                     + string.Join(" | ", row.Cells.Select(cell => cell.Column + "=" + cell.Value))));
             if (value is TreeSelectionState) return ((TreeSelectionState)value).ActionNodeId;
-            if (value is DateTime)
-                return value.Equals(NullDefault.DateTimeDefault) ? "" : ((DateTime)value).ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);
-            return Convert.ToString(value, CultureInfo.InvariantCulture);
+            return GridState.Text(value);
         }
     }
 }

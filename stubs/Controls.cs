@@ -126,7 +126,8 @@ namespace Welririx.UI.Web.Controls
             SelectedRows = Rows.FindAll(row => Convert.ToString(row.Key, CultureInfo.InvariantCulture) == key);
         }
 
-        internal static string Text(object value)
+        /// <summary>A value as a cell shows it: a date as yyyy-MM-dd, the null date as "".</summary>
+        public static string Text(object value)
         {
             if (value is DateTime)
                 return value.Equals(NullDefault.DateTimeDefault) ? "" : ((DateTime)value).ToString("yyyy-MM-dd", CultureInfo.InvariantCulture);

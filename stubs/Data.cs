@@ -156,7 +156,7 @@ namespace Welririx.Core.Business
 
         public virtual Result LoadByKey()
         {
-            DataRow[] rows = Table.Select(m_KeyColumn + " = " + Key.ToString(CultureInfo.InvariantCulture));
+            DataRow[] rows = StoredRows();
             if (rows.Length == 0) return Result.NoDataFound(m_TableName + " " + Key + " not found");
             LoadFrom(rows[0]);
             return Result.Success;
@@ -187,10 +187,16 @@ namespace Welririx.Core.Business
         /// <summary>Writes the values into the stored row of the same key.</summary>
         protected internal Result Update()
         {
-            DataRow[] rows = Table.Select(m_KeyColumn + " = " + Key.ToString(CultureInfo.InvariantCulture));
+            DataRow[] rows = StoredRows();
             if (rows.Length == 0) return Result.Failure(m_TableName + " " + Key + " not found");
             rows[0].ItemArray = Data.ItemArray;
             return Saved();
+        }
+
+        /// <summary>The stored row of the component's key, if any.</summary>
+        private DataRow[] StoredRows()
+        {
+            return Table.Select(m_KeyColumn + " = " + Key.ToString(CultureInfo.InvariantCulture));
         }
 
         private Result Saved()
