@@ -110,9 +110,10 @@ namespace Welririx.AssetManagement
 			    
 			}
 
-			// The dialog opens even when the component is missing, overwriting any load or clear
-			// result.
-			returnValue = OpenModalWindow(PagePath + "/AssetTypeDetailPage.aspx", 640, 396, "Define a Detail Page"); // notifies the context to generate a new set of controls.
+			// The dialog opens after the page loaded or cleared, or when the component is missing;
+			// a page that is not found opens nothing and its result is returned.
+			if (returnValue.IsSuccess && !returnValue.IsNoDataFound)
+			    returnValue = OpenModalWindow(PagePath + "/AssetTypeDetailPage.aspx", 640, 396, "Define a Detail Page"); // notifies the context to generate a new set of controls.
 			return returnValue;
 		    	
 		}

@@ -67,11 +67,11 @@ namespace Welririx.AssetManagement
             {
                 detailPages.Clear();
                 detailPages.AssetType = m_AssetType;
-                // The load result is not kept, so the view opens even if the load fails.
-                detailPages.Load();
+                // The load result is kept, so a failed load is returned with the view's.
+                result = detailPages.Load();
             }
 
-            result = base.InitViewEx(key, id);
+            result += base.InitViewEx(key, id);
 
             return result;
         }
@@ -149,14 +149,17 @@ namespace Welririx.AssetManagement
             if (detailPages != null)
             {
                 result = detailPages.BeginTransaction("SavePages");
-                // The BeginTransaction result is overwritten here, so only the UpdateAll outcome
+                // The pages are updated only inside a begun transaction; the UpdateAll outcome
                 // decides commit or rollback.
-                result = detailPages.UpdateAll();
-
                 if (result.IsSuccess)
-                    result += detailPages.CommitTransaction("SavePages");
-                else
-                    result += detailPages.RollBackTransaction("SavePages");
+                {
+                    result = detailPages.UpdateAll();
+
+                    if (result.IsSuccess)
+                        result += detailPages.CommitTransaction("SavePages");
+                    else
+                        result += detailPages.RollBackTransaction("SavePages");
+                }
             }
 
             // The base handler runs even after a rollback.

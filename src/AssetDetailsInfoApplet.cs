@@ -35,12 +35,12 @@ namespace Welririx.AssetManagement
             if (detailPage != null)
             {
                 detailPage.DetailPageKey = Converter.CastToInt(PageKey);
-                // This result is replaced by the base InitViewEx result below, so a failed load
-                // does not show in the return value.
+                // This result is kept with the base InitViewEx result below, so a failed load
+                // shows in the return value.
                 result = detailPage.LoadByKey();
             }
 
-            result = base.InitViewEx(key, id);
+            result += base.InitViewEx(key, id);
 
             return result;
         }

@@ -142,7 +142,8 @@ namespace Welririx.UI.Web
             child.ParentDelegate = new ParentDelegate { Moniker = parent.GetType().FullName, Parent = parent, Callback = callback };
             Modals.Add(child);
             Result result = Open(child, "InitView", args);
-            if (!result.IsSuccess) Modals.Remove(child);
+            // A child that set neither a view nor a title opened no window and is not kept as a modal.
+            if (!result.IsSuccess || child.VContext.ViewUrl == null && child.VContext.TabTitle == null) Modals.Remove(child);
             return result;
         }
 

@@ -145,8 +145,12 @@ namespace Welririx.AssetManagement.Tests
         }
 
         [Fact]
-        public void Edit_LoadsThePageAndUpdatesIt()
+        public void Edit_LoadsThePageAndUpdatesIt_AndOpensNothingForAPageNotFound()
         {
+            Tree("Type_5", "GetNodeDetails");
+            Assert.True(Call("UpdateDetailPage", "99").IsNoDataFound);
+            Assert.Empty(m_Host.Modals);
+
             EditSignPost();
             Assert.Equal("SignPost", Value("ClassName"));
             Set("ebTitle", "Post, new");
