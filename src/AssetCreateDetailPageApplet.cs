@@ -241,13 +241,13 @@ namespace Welririx.AssetManagement
             {
                 // Reads the first selected row only and parses its handler key as an int, so the
                 // picker must return at least one row.
-                GridState selCPairs = (GridState)obj[0];
+                GridState selection = (GridState)obj[0];
                 
 			    IAssetDetailPage pageDetail = (IAssetDetailPage)CompList.GetByID(m_DETAIL);
 			
 			    if (pageDetail!=null)
 			    {
-                    pageDetail.EventHandler.HandlerKey = int.Parse((string)selCPairs.SelectedRows[0].Cells.GetByInternalColumnID("gridHandlerKey").Value);
+                    pageDetail.EventHandler.HandlerKey = int.Parse((string)selection.SelectedRows[0].Cells.GetByInternalColumnID("gridHandlerKey").Value);
 		            returnValue = pageDetail.EventHandler.Load();
 		        }
 

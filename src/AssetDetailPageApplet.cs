@@ -105,11 +105,11 @@ namespace Welririx.AssetManagement
 
             // Top from the Tree view.
             
-            TreeSelectionState sStgeTreeSelect = GetControlValue("AssetTypeTree") as TreeSelectionState;	
+            TreeSelectionState treeSelection = GetControlValue("AssetTypeTree") as TreeSelectionState;	
 
             // Node IDs have the form "Prefix_Key", such as "Type_5" for an asset type or "Det_12"
             // for a detail page.
-            string TreeValue = sStgeTreeSelect.ActionNodeId;
+            string TreeValue = treeSelection.ActionNodeId;
 
             // IndexOf > 0 requires text before the underscore; IDs without a prefix are ignored.
             if (TreeValue != null && TreeValue.Length > 0 && TreeValue.IndexOf("_") > 0)
@@ -147,9 +147,9 @@ namespace Welririx.AssetManagement
 
             // Top from the Tree view.          
           
-            TreeSelectionState sStgeTreeSelect = GetControlValue("AssetTypeTree") as TreeSelectionState;	            
+            TreeSelectionState treeSelection = GetControlValue("AssetTypeTree") as TreeSelectionState;	            
 
-            string TreeValue = sStgeTreeSelect.ActionNodeId;
+            string TreeValue = treeSelection.ActionNodeId;
 
             if (TreeValue != null && TreeValue.Length > 0 && TreeValue.IndexOf("_") > 0)
             {

@@ -338,9 +338,9 @@ namespace Welririx.AssetManagement
 
             if (obj.Length > 0)
             {
-                GridState selCPairs = (GridState)obj[0];
+                GridState selection = (GridState)obj[0];
                 
-                o[0] = (string)selCPairs.SelectedRows[0].Cells.GetByInternalColumnID("ClassName").Value;
+                o[0] = (string)selection.SelectedRows[0].Cells.GetByInternalColumnID("ClassName").Value;
                 
                 CloseModalView(o);
             }
