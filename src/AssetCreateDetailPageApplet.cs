@@ -83,13 +83,13 @@ namespace Welririx.AssetManagement
         }
 		#region Applet methods
         
-		public Result InitView(int detailKey, int sTypeKey)
+		public Result InitView(int detailKey, int assetTypeKey)
 		{
 			Result returnValue = Result.Success;
 			
 			m_DetailPageKey = detailKey;
 			
-			m_AssetType = sTypeKey;
+			m_AssetType = assetTypeKey;
 			
 			IAssetDetailPage pageDetail = (IAssetDetailPage)CompList.GetByID(m_DETAIL);
 			

@@ -89,13 +89,13 @@ namespace Welririx.AssetManagement
             ClearStateValue("AssetMoniker");
         }
         
-		public Result InitView(int detailKey, int sTypeKey)
+		public Result InitView(int detailKey, int assetTypeKey)
 		{
 		    Result returnValue = Result.Success;
 		    
 		    m_DetailPageKey = detailKey;
 			
-			m_AssetType = sTypeKey;
+			m_AssetType = assetTypeKey;
 			
 			returnValue = OpenModalWindow(PagePath + "/AssetDetailPagePopup.aspx", 320, 236, "Asset Details"); // notifies the context to generate a new set of controls.
 			return returnValue;		    
