@@ -217,15 +217,15 @@ namespace Welririx.AssetManagement
 		{
 		    Result returnValue = Result.Success;
 		    
-		    string sModuleName="";
+		    string sEventName="";
 		    
-		    sModuleName = GetEventName(m_AssetType);
+		    sEventName = GetEventName(m_AssetType);
 		    
-		    if (sModuleName != null && sModuleName.Trim()!="")
+		    if (sEventName != null && sEventName.Trim()!="")
 		    {
 		       returnValue = CallChildApplet("Welririx.AssetManagement.EventNamesApplet",
 			        new EventDelegate(AddEventHandler),
-			        new object[]{"Welririx.AssetManagement.AssetDetailPage", sModuleName}
+			        new object[]{"Welririx.AssetManagement.AssetDetailPage", sEventName}
 			        );
 		    }
 		    
