@@ -33,7 +33,7 @@ namespace Welririx.AssetManagement
             Result result = base.RetrieveStateSettings();
             // The cast to int throws if no "_AssetType" state value was saved, so
             // SaveStateSettings must have run on an earlier request.
-            m_AssetType =  Converter.CastToInt((int)GetStateValue("_AssetType"));
+            m_AssetType = (int)GetStateValue("_AssetType");
 
             return result;
         }

@@ -35,7 +35,7 @@ namespace Welririx.AssetManagement
             Result result = base.RetrieveStateSettings();
             // This throws if "_AssetType" was never saved, so it relies on SaveStateSettings from
             // an earlier request.
-            m_AssetType = Converter.CastToInt((int)GetStateValue("_AssetType"));
+            m_AssetType = (int)GetStateValue("_AssetType");
 
             return result;
         }
