@@ -68,13 +68,13 @@ namespace Welririx.AssetManagement
         {
             Result ret = Result.Success;
             
-            IAssetType AssetType= NewComponent<IAssetType>();
-            AssetType.AssetType = m_AssetType;
-             ///Load AssetType
-            ret += AssetType.LoadByKey();
+            IAssetType assetType = NewComponent<IAssetType>();
+            assetType.AssetType = m_AssetType;
+            // Load AssetType
+            ret += assetType.LoadByKey();
             // The type is loaded by key first, because which search path runs depends on whether
             // it is a system type.
-            if(AssetType.IsSystemType())
+            if(assetType.IsSystemType())
             {
                 ret += base.PerformSearch();
             }
@@ -168,7 +168,7 @@ namespace Welririx.AssetManagement
         public Result OnSearchAgencyAssetType()
         {
             Result result = Result.Success;
-            ///get ClassName
+            // get ClassName
             object cn = GetControlValueContaining("ebClassName");
             string className = "";
             if (cn != null)
@@ -176,15 +176,15 @@ namespace Welririx.AssetManagement
                 className = cn.ToString();
             }
             //load AssetType
-            IAssetType AssetType = NewComponent<IAssetType>();;
-            AssetType.AssetType = m_AssetType;
-            result += AssetType.Load();
+            IAssetType assetType = NewComponent<IAssetType>();
+            assetType.AssetType = m_AssetType;
+            result += assetType.Load();
             //load detail pages
             EnumerationUtil enumUtil = ServerApplication.EnumerationsConfig
                 .GetEnumerationUtil(typeof(AssetTypeClass));
             // The class enum is turned into its stored value so it can be compared against the
             // AssetType.Class column.
-            object underVal = enumUtil.GetUnderlyingValue(AssetType.Class, false);
+            object underVal = enumUtil.GetUnderlyingValue(assetType.Class, false);
             IAssetTypeCollection types = NewComponent("Welririx.AssetManagement.AssetTypeCollection") as IAssetTypeCollection;
             DBOperativeCollection wheres = new DBOperativeCollection();
             wheres.Add(new IDOperativeByCommonID("AssetManagement", "AssetType.Class",
@@ -245,7 +245,7 @@ namespace Welririx.AssetManagement
             }
             result += detailPages.Load(wheres);
 
-            ///fill data
+            // fill data
             DataTable data = new DataTable();
             data.Columns.Add("DetailPageKey", typeof(int));
             data.Columns.Add("ClassName", typeof(string));
